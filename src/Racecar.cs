@@ -29,6 +29,7 @@ public class Racecar : ResetableObject
     const float kMaximumLinearDrag = .4f;
     const float kMinimumAngularDrag = .125f;
     const float kMaximumAngularDrag = .33f;
+    const float kMaximumBrakeTorque = 300f;
 
     /// <summary>
     /// Grace period after a reset during which a stopped car does not count as crashed.
@@ -169,7 +170,11 @@ public class Racecar : ResetableObject
 
     public void OnBrake(InputValue input)
     {
-
+        float brakeTorque = input.Get<float>() * kMaximumBrakeTorque;
+        foreach (int wheelIndex in BrakeWheels)
+        {
+            WheelColliders[wheelIndex].brakeTorque = brakeTorque;
+        }
     }
 
     public void TiltDriverHead(float sideToSide)
