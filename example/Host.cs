@@ -3,8 +3,8 @@
 // line: the player's buttons and input actions, the car's velocity and ground contact, trigger
 // contacts, physics frames, and a look at what a player would see.
 using System;
-using System.Globalization;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Soapbox;
