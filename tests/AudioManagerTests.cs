@@ -4,7 +4,7 @@ using Xunit;
 
 public class AudioManagerTests
 {
-    // Job 12: the voices come from a 3D source on the car.
+    // The voices come from a 3D source on the car.
     [Fact]
     public void DriverVoicesPlayFromA3DSourceOnTheCar()
     {

@@ -9,7 +9,7 @@ public class ChaseCameraTests
 
     static void AssertNear(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 1e-3f, $"expected {expected}, got {actual}");
 
-    // Job 10: the camera moves a fifth of the way to 7 behind the car along its velocity, 5 up,
+    // The camera moves a fifth of the way to 7 behind the car along its velocity, 5 up,
     // and a shake on its rig decays at 2 a second.
     [Fact]
     public void CameraChasesTheCarAndShakeDecays()
@@ -46,7 +46,7 @@ public class ChaseCameraTests
         Assert.Equal(shake, Camera.parent.localPosition);
     }
 
-    // Job 11: a camera zone turns loop mode on while the car is inside, and off when it leaves.
+    // A camera zone turns loop mode on while the car is inside, and off when it leaves.
     [Fact]
     public void CameraZoneSetsLoopModeWhileTheCarIsInside()
     {

@@ -3,7 +3,7 @@ using Xunit;
 
 public class GhostRacecarTests
 {
-    // Job 9: a saved best run is replayed on the ghost objects after a reset, parking at its end.
+    // A saved best run is replayed on the ghost objects after a reset, parking at its end.
     [Fact]
     public void GhostReplaysTheSavedRunAfterAReset()
     {

@@ -9,7 +9,7 @@ public class RacecarTests
     static bool Shown(string name) => GameObject.Find(name) != null;
     static int Count(string output, string sound) => Regex.Matches(output, "sound: " + sound).Count;
 
-    // Job 1: the title shows and the car is held until Play, which starts the game with a voice.
+    // The title shows and the car is held until Play, which starts the game with a voice.
     [Fact]
     public void TitleHoldsTheCarUntilPlay()
     {
@@ -24,7 +24,7 @@ public class RacecarTests
         Assert.Equal(1, Count(output, "DriverStart_[12]"));
     }
 
-    // Job 2: the front wheels take the axis times a limit between 30 (at rest) and 25 (speed 10).
+    // The front wheels take the axis times a limit between 30 (at rest) and 25 (speed 10).
     [Fact]
     public void SteeringTurnsTheFrontWheelsWithinTheSpeedLimit()
     {
@@ -44,7 +44,7 @@ public class RacecarTests
         Assert.Equal(-25f, Scene.Find<WheelCollider>("wheel_front_left").steerAngle, 3);
     }
 
-    // Job 3: the Brake action puts torque on the brake wheel (rear right) only, and 0 releases it.
+    // The Brake action puts torque on the brake wheel (rear right) only, and 0 releases it.
     [Fact]
     public void BrakeHoldsTheRearRightWheelUntilReleased()
     {
@@ -58,7 +58,7 @@ public class RacecarTests
         Assert.Equal(0f, Scene.Find<WheelCollider>("wheel_rear_right").brakeTorque);
     }
 
-    // Job 4: the Reset action restarts the car, the camera and the ghost, and hides the prompt.
+    // The Reset action restarts the car, the camera and the ghost, and hides the prompt.
     [Fact]
     public void ResetRestartsEveryResetableObject()
     {
@@ -76,7 +76,7 @@ public class RacecarTests
         Assert.Equal(1, Count(output, "DriverStart"));
     }
 
-    // Job 5: a checkpoint shows the race time and zone on every stats text, with the banner.
+    // A checkpoint shows the race time and zone on every stats text, with the banner.
     [Fact]
     public void CheckpointShowsTheRaceTime()
     {
@@ -112,7 +112,7 @@ public class RacecarTests
         return GameObject.Find("ghost_racecar_mesh").transform.position.z;
     }
 
-    // Job 6: stopped after the 0.5 s grace, the car is disabled; it revs every 2.5 s on the ground.
+    // Stopped after the 0.5 s grace, the car is disabled; it revs every 2.5 s on the ground.
     [Fact]
     public void StoppedCarIsDisabledAfterTheGrace()
     {
@@ -132,7 +132,7 @@ public class RacecarTests
         Assert.Equal(1, Count(output, "DriverVroom"));
     }
 
-    // Job 7: a jump voice after 0.7 s in the air, and a reset after 3.5 s outside a jump zone.
+    // A jump voice after 0.7 s in the air, and a reset after 3.5 s outside a jump zone.
     [Fact]
     public void AirborneCarJumpsThenNeedsAReset()
     {
@@ -161,7 +161,7 @@ public class RacecarTests
         Assert.NotEqual(Vector3.zero, GameObject.Find("camera_rig").transform.localPosition);
     }
 
-    // Job 8: drag follows speed, the driver revs and tilts his head, and a slow car is stopped.
+    // Drag follows speed, the driver revs and tilts his head, and a slow car is stopped.
     [Fact]
     public void DrivingDependsOnSpeed()
     {
@@ -180,7 +180,7 @@ public class RacecarTests
         Assert.Equal(Vector3.zero, Body.velocity);
     }
 
-    // Job 14: each wheel mesh takes its wheel's world pose, turned by the steer angle.
+    // Each wheel mesh takes its wheel's world pose, turned by the steer angle.
     [Fact]
     public void WheelMeshesFollowTheirWheels()
     {
@@ -191,7 +191,7 @@ public class RacecarTests
         Assert.Equal(0f, GameObject.Find("wheel_rear_left_mesh").transform.forward.x, 3);
     }
 
-    // Job 15: MM:SS.mmm, and dashes for negative times or over 59 minutes.
+    // MM:SS.mmm, and dashes for negative times or over 59 minutes.
     [Fact]
     public void SecondsToDisplayStringFormatsMinutesSecondsAndMilliseconds()
     {

@@ -5,7 +5,7 @@ public class WheelSmokeTests
 {
     static ParticleSystem Smoke => Scene.Find<ParticleSystem>("smoke_rear_left");
 
-    // Job 13: a grounded wheel smokes while the car is faster than 1.
+    // A grounded wheel smokes while the car is faster than 1.
     [Fact]
     public void GroundedWheelSmokesAtSpeed()
     {
