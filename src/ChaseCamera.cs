@@ -41,9 +41,9 @@ public class ChaseCamera : ResetableObject
         {
             // In a loop the camera trails along the car's own forward and up, so it follows the
             // car upside down.
-            float secondsAhead = 8f;
+            float distanceBehind = 8f;
             Vector3 desiredPosition = Target.transform.position;
-            desiredPosition -= Target.transform.forward * secondsAhead;
+            desiredPosition -= Target.transform.forward * distanceBehind;
             desiredPosition += Target.transform.up * 5f;
             
             Vector3 delta = desiredPosition - transform.position;
@@ -70,9 +70,9 @@ public class ChaseCamera : ResetableObject
             }
             heading.Normalize();
 
-            float secondsAhead = 7f;
+            float distanceBehind = 7f;
             Vector3 desiredPosition = Target.transform.position;
-            desiredPosition += heading * secondsAhead;
+            desiredPosition += heading * distanceBehind;
             desiredPosition.y += 5f;
 
             Vector3 delta = desiredPosition - transform.position;
