@@ -73,14 +73,14 @@ public class Racecar : ResetableObject
         mRigidBody = GetComponent<Rigidbody>();
         mDriverHeadObject = GameObject.Find("driver_helmet_mesh");
         GameObject dummyRacecar = GameObject.Find("dummy_racecar");
-        Transform cameraTarget = GameObject.Find("center_of_mass").transform;
+        Transform centerOfMass = GameObject.Find("center_of_mass").transform;
 
         mGhostRacecar = GameObject.Find("ghost_racecar").GetComponent<GhostRacecar>();
         mChaseCamera = GameObject.Find("Main Camera").GetComponent<ChaseCamera>();
 
-        // The centre_of_mass object's local position becomes the rigidbody centre; the inertia
+        // The center_of_mass object's local position becomes the rigidbody centre; the inertia
         // tensor is copied from a dummy body that is then switched off.
-        mRigidBody.centerOfMass = cameraTarget.localPosition;
+        mRigidBody.centerOfMass = centerOfMass.localPosition;
         mRigidBody.inertiaTensor = dummyRacecar.GetComponent<Rigidbody>().inertiaTensor;
         dummyRacecar.SetActive(false);
 
