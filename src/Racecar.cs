@@ -155,12 +155,12 @@ public class Racecar : ResetableObject
         // @HACK: Just interpolate between min and max limits
         float velocity = mRigidBody.velocity.magnitude;
         float steeringAxis = input.Get<float>();
-        float speedAlpha = 10f;
-        float steeringAlpha = 25f;
-        float steeringInterpolater = 5f;
+        float minLimitSpeed = 10f;
+        float minSteeringLimit = 25f;
+        float steeringLimitRange = 5f;
         // Steering limit falls from 30 degrees at rest to 25 at speed 10, and stays at 25 above
         // that because Lerp clamps.
-        float steeringLimit = Mathf.Lerp(steeringAlpha + steeringInterpolater, steeringAlpha, velocity / speedAlpha);
+        float steeringLimit = Mathf.Lerp(minSteeringLimit + steeringLimitRange, minSteeringLimit, velocity / minLimitSpeed);
         float steeringMagnitude = steeringAxis * steeringLimit;
         foreach (int wheelIndex in SteerWheels)
         {
